@@ -54,8 +54,7 @@ namespace SubtitleMerger.classes
         }
 
         /// <summary>
-        /// Callers reading Options.options directly skip this fallback and throw on a key that was
-        /// never saved.
+        /// A key that was never saved, or was saved empty, falls back to its default.
         /// </summary>
         public static String get(String key)
         {

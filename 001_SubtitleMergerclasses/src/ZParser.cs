@@ -85,7 +85,7 @@ namespace SubtitleMerger.classes
                         {
                             //If length of merged item is below MaxDuration ms
                             //and interval between two items is below DurationLines ms and if both texts together fit in CharsLimit
-                            if (((ntime2 - ltime1) < Convert.ToInt32(Options.options["MaxDuration"])) && ((ntime1 - ltime2) < Convert.ToInt32(Options.options["DurationLines"])) && !is_big(i, (i + 1)))
+                            if (((ntime2 - ltime1) < Convert.ToInt32(Options.get("MaxDuration"))) && ((ntime1 - ltime2) < Convert.ToInt32(Options.get("DurationLines"))) && !is_big(i, (i + 1)))
                             {
                                 merge(i);
                                 playing[i + 1] = true;
@@ -155,9 +155,9 @@ namespace SubtitleMerger.classes
                 }
             }
             String content = "";
-            // A question followed by a reply not already starting with a dash gets a dash prefixed
-            // on the reply line.
-            if (is_last(cati, "?") && !is_first(catn, "-"))
+            // With InsertDash True, a question followed by a reply not already starting with a dash
+            // gets a dash prefixed on the reply line.
+            if (is_last(cati, "?") && !is_first(catn, "-") && Options.get("InsertDash").Equals("True"))
             {
                 // The reply's lines are joined with spaces into one line, while the first entry
                 // keeps its own line breaks.
@@ -227,7 +227,7 @@ namespace SubtitleMerger.classes
                 }
             }
             // Line breaks are not counted, since text lines are concatenated without separators.
-            if ((textL + textN).Length <= Convert.ToInt32(Options.options["CharsLimit"]))
+            if ((textL + textN).Length <= Convert.ToInt32(Options.get("CharsLimit")))
                 return false;
             return true;
         }
