@@ -33,6 +33,7 @@ namespace SubtitleMerger
             buttons.AutoSize = true;
             add_button(buttons, "Open...", btnOpen_Click);
             add_button(buttons, "Merge", btnMerge_Click);
+            add_button(buttons, "Options...", btnOptions_Click);
 
             lstFiles.Dock = DockStyle.Top;
             lstFiles.Height = 120;
@@ -77,6 +78,14 @@ namespace SubtitleMerger
             foreach (String file_path in lstFiles.Items)
             {
                 merge_file(file_path);
+            }
+        }
+
+        private void btnOptions_Click(object sender, EventArgs e)
+        {
+            using (FrmOptions frm = new FrmOptions())
+            {
+                frm.ShowDialog(this);
             }
         }
 

@@ -12,7 +12,7 @@ namespace SubtitleMerger.classes
     /// </summary>
     public class Options
     {
-        private static String file_path = "options.xml";
+        public static String file_path = "options.xml";
         public static Dictionary<String, String> options = new Dictionary<string,string>();
         private static Dictionary<String, String> defaults;
 
@@ -45,11 +45,11 @@ namespace SubtitleMerger.classes
                 options = saved_options;
             }
 
-            // When nothing usable was saved, options becomes the defaults dictionary itself, so
-            // set then writes into the defaults too.
+            // When nothing usable was saved, options starts as a copy of the defaults, so set
+            // leaves the defaults alone.
             if(options.Count == 0)
             {
-                options = defaults;
+                options = new Dictionary<string, string>(defaults);
             }
         }
 

@@ -102,5 +102,38 @@ namespace SubtitleMerger.Tests
             Options.set("InsertDash", "False");
             Assert.Equal("1\n00:00:01,000 --> 00:00:03,500\nHow are you?\nFine.", parse(question + "\n\n" + reply));
         }
+
+        [Fact]
+        public void saved_settings_are_read_back_at_next_start_and_used_by_merge()
+        {
+            using (FrmOptions options = new FrmOptions())
+            {
+                options.text_boxes["CharsLimit"].Text = "16";
+                options.save_options();
+            }
+            frm.Dispose();
+            start();
+
+            Assert.Equal("16", Options.get("CharsLimit"));
+            Assert.True(merge(question + "\n\n" + reply));
+            Assert.Equal(question + "\n\n" + reply, File.ReadAllText("film_merged.srt"));
+        }
+
+        [Fact]
+        public void save_keeps_defaults_and_a_setting_saved_empty_falls_back()
+        {
+            using (FrmOptions options = new FrmOptions())
+            {
+                options.text_boxes["FileSufix"].Text = "_joined";
+                options.text_boxes["CharsLimit"].Text = "";
+                options.save_options();
+            }
+            Assert.Equal("_merged", Options.get_defaults("FileSufix"));
+
+            frm.Dispose();
+            start();
+            Assert.True(merge(question + "\n\n" + reply));
+            Assert.Equal("1\n00:00:01,000 --> 00:00:03,500\nHow are you?\n-Fine.", File.ReadAllText("film_joined.srt"));
+        }
     }
 }
