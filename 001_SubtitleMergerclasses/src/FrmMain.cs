@@ -114,9 +114,10 @@ namespace SubtitleMerger
 
             String new_path = Path.Combine(Path.GetDirectoryName(file_path),
                 Path.GetFileNameWithoutExtension(file_path) + Options.get("FileSufix") + ".srt");
-            File.WriteAllText(new_path, parser.get_subtitle());
+            String subtitle = parser.get_subtitle();
+            File.WriteAllText(new_path, subtitle);
             txtLog.AppendText(Path.GetFileName(file_path) + ": " + parser.get_lines_num(content) + " entries, "
-                + Path.GetFileName(new_path) + ": " + parser.get_lines_num(parser.get_subtitle()) + " entries"
+                + Path.GetFileName(new_path) + ": " + parser.get_lines_num(subtitle) + " entries"
                 + Environment.NewLine);
             return true;
         }
