@@ -46,22 +46,24 @@ namespace ZSettings
             {
                 try
                 {
-                    XmlTextReader reader = new XmlTextReader(XMLPath);
-                    reader.XmlResolver = null;
-                    while (reader.Read())
+                    // using closes the file even when reading it throws, so it can be written again.
+                    using (XmlTextReader reader = new XmlTextReader(XMLPath))
                     {
-                        // The root Options element is skipped, and every other element becomes an
-                        // option keyed by its own name, so the file is expected to be flat.
-                        if (reader.NodeType == XmlNodeType.Element && !(reader.Name.Equals(@"Options")))
+                        reader.XmlResolver = null;
+                        while (reader.Read())
                         {
-                            // ReadElementContentAsString moves the reader past the end tag and
-                            // throws if the element has child elements. Add throws on a duplicate
-                            // key, including keys left over from an earlier ReadDocument call, and
-                            // the options read before the error are kept.
-                            options.Add(reader.Name, reader.ReadElementContentAsString());
+                            // The root Options element is skipped, and every other element becomes an
+                            // option keyed by its own name, so the file is expected to be flat.
+                            if (reader.NodeType == XmlNodeType.Element && !(reader.Name.Equals(@"Options")))
+                            {
+                                // ReadElementContentAsString moves the reader past the end tag and
+                                // throws if the element has child elements. Add throws on a duplicate
+                                // key, including keys left over from an earlier ReadDocument call, and
+                                // the options read before the error are kept.
+                                options.Add(reader.Name, reader.ReadElementContentAsString());
+                            }
                         }
                     }
-                    reader.Close();
                 }
                 catch (Exception e)
                 {
