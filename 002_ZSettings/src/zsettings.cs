@@ -54,9 +54,10 @@ namespace ZSettings
                         {
                             // The root Options element is skipped, and every other element becomes an
                             // option keyed by its own name, so the file is expected to be flat.
-                            if (reader.NodeType == XmlNodeType.Element && !(reader.Name.Equals(@"Options")))
+                            while (reader.NodeType == XmlNodeType.Element && !(reader.Name.Equals(@"Options")))
                             {
-                                // ReadElementContentAsString moves the reader past the end tag and
+                                // ReadElementContentAsString moves the reader past the end tag, onto
+                                // the next element when no whitespace stands between them, and
                                 // throws if the element has child elements. Add throws on a duplicate
                                 // key, including keys left over from an earlier ReadDocument call, and
                                 // the options read before the error are kept.

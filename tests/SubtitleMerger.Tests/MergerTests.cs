@@ -135,5 +135,15 @@ namespace SubtitleMerger.Tests
             Assert.True(merge(question + "\n\n" + reply));
             Assert.Equal("1\n00:00:01,000 --> 00:00:03,500\nHow are you?\n-Fine.", File.ReadAllText("film_joined.srt"));
         }
+
+        [Fact]
+        public void settings_written_on_one_line_are_all_read()
+        {
+            File.WriteAllText("options.xml", "<Options><CharsLimit>16</CharsLimit><FileSufix>_joined</FileSufix></Options>");
+            frm.Dispose();
+            start();
+            Assert.Equal("16", Options.get("CharsLimit"));
+            Assert.Equal("_joined", Options.get("FileSufix"));
+        }
     }
 }
