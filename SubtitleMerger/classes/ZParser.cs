@@ -30,14 +30,14 @@ namespace SubtitleMerger.classes
         //In this method we linearly search subtitles by 2 to merge them, accourding to the rules.
         public Boolean run_parser()
         {
-            bool err_flag;
+            bool success;
             try
             {
                 String[] new_boxes = (String[])boxes.Clone();
                 String[] backup = (String[])boxes.Clone();
-                // playing[k] is true when box k was already consumed by merging it into box k-1,
+                // merged[k] is true when box k was already consumed by merging it into box k-1,
                 // so it must not be written again.
-                Boolean[] playing = new Boolean[new_boxes.Length];
+                Boolean[] merged = new Boolean[new_boxes.Length];
                 file_content = "";
                 for (int i = 0; i < new_boxes.Length; i++)
                 {
@@ -45,7 +45,7 @@ namespace SubtitleMerger.classes
 
                     if (i == 0)
                     {
-                        playing[0] = false; /* if we are in first item we are sure that no merging is happened */
+                        merged[0] = false; /* if we are in first item we are sure that no merging is happened */
                         j = 0;
                     }
                     else
@@ -81,39 +81,39 @@ namespace SubtitleMerger.classes
 
                         // For a consumed box the pass only clears the following flag, so box i+1
                         // gets judged for merging with box i+2.
-                        if (playing[j] == false)
+                        if (merged[j] == false)
                         {
                             //If length of merged item is below MaxDuration ms
                             //and interval between two items is below DurationLines ms and if both texts together fit in CharsLimit
                             if (((ntime2 - ltime1) < Convert.ToInt32(Options.get("MaxDuration"))) && ((ntime1 - ltime2) < Convert.ToInt32(Options.get("DurationLines"))) && !is_big(i, (i + 1)))
                             {
                                 merge(i);
-                                playing[i + 1] = true;
+                                merged[i + 1] = true;
                             }
                             else
                             {
                                 just_add(i);
-                                playing[i] = false;
+                                merged[i] = false;
                             }
                         }
                         else
                         {
-                            playing[i + 1] = false;
+                            merged[i + 1] = false;
                         }
                     }
-                    else if (playing[i] == false)
+                    else if (merged[i] == false)
                     {
                         just_add(i);
                     }
                     FrmMain.pbM.Value = i;
                 }
-                err_flag = true;
+                success = true;
             }
             catch (Exception)
             {
-                err_flag = false;
+                success = false;
             }
-            return err_flag;
+            return success;
         }
         /// <summary>
         /// Expects "hh:mm:ss,mmm"; "01:02:03,456" gives 3600000+120000+3000+456 = 3723456 ms.
