@@ -41,16 +41,9 @@ namespace SubtitleMerger.classes
                 file_content = "";
                 for (int i = 0; i < new_boxes.Length; i++)
                 {
-                    int j;
-
                     if (i == 0)
                     {
                         merged[0] = false; /* if we are in first item we are sure that no merging is happened */
-                        j = 0;
-                    }
-                    else
-                    {
-                        j = i;
                     }
                     // The last box has no neighbour to merge with and is only written if it was
                     // not consumed.
@@ -81,7 +74,7 @@ namespace SubtitleMerger.classes
 
                         // For a consumed box the pass only clears the following flag, so box i+1
                         // gets judged for merging with box i+2.
-                        if (merged[j] == false)
+                        if (merged[i] == false)
                         {
                             //If length of merged item is below MaxDuration ms
                             //and interval between two items is below DurationLines ms and if both texts together fit in CharsLimit
@@ -174,7 +167,7 @@ namespace SubtitleMerger.classes
         {
             // Every line after the number is copied, so the original time line and text pass
             // through unchanged while the entry is renumbered.
-            String[] lines = ((String[])boxes.Clone())[i].Split(new String[] { "\n" }, StringSplitOptions.None);
+            String[] lines = boxes[i].Split(new String[] { "\n" }, StringSplitOptions.None);
             String ntext = "";
             for (int j = 0; j < lines.Length; j++)
             {
@@ -183,7 +176,7 @@ namespace SubtitleMerger.classes
                     ntext += lines[j] + "\n";
                 }
             }
-            new_f += "" + (++index) + "\n" + ntext + "\n";
+            new_f += (++index) + "\n" + ntext + "\n";
         }
 
         private Boolean is_last(String[] lines, String str)
@@ -208,8 +201,8 @@ namespace SubtitleMerger.classes
 
         private Boolean is_big(int i, int j)
         {
-            String[] catL = ((String[])boxes.Clone())[i].Split(new String[] { "\n" }, StringSplitOptions.None);
-            String[] catN = ((String[])boxes.Clone())[j].Split(new String[] { "\n" }, StringSplitOptions.None);
+            String[] catL = boxes[i].Split(new String[] { "\n" }, StringSplitOptions.None);
+            String[] catN = boxes[j].Split(new String[] { "\n" }, StringSplitOptions.None);
             String textL = "";
             for (int ii = 0; ii < catL.Length; ii++)
             {
